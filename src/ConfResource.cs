@@ -1,0 +1,10 @@
+namespace GpsSimulator
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class ConfResource
+    {
+
+    }
+}
