@@ -180,9 +180,9 @@ namespace GpsSimulator
         /// Loads every setting from config.json. A missing file, or text that is not a JSON object,
         /// throws before any field is set.
         /// </summary>
-        public static ConfigData ReadJson()
+        public static T ReadJson<T>() where T : ConfigData, new()
         {
-            ConfigData conf = new ConfigData();
+            T conf = new T();
 
             string jsonfile = @"config.json";
 

@@ -9,16 +9,6 @@ using System.Windows.Threading;
 
 namespace GpsSimulator
 {
-    /// <summary>
-    /// One row of the log view; the property names must match the column bindings in the window.
-    /// </summary>
-    class Log
-    {
-        public string datetime { get; set; }
-        public string type { get; set; }
-        public string data { get; set; }
-    }
-
     public partial class MainWindow : Window
     {
         //メインスレッド
