@@ -88,7 +88,7 @@ namespace GpsSimulator
                 }
                 else
                 {
-                    TmpLogs.Add(Logs[i]);
+                    if (d.LogOthers == 1) TmpLogs.Add(Logs[i]);
                 }
             }
 
@@ -101,8 +101,7 @@ namespace GpsSimulator
 
         }
         /// <summary>
-        /// Same as SysLog without touching the status line, and here entries other than GPS and
-        /// GYRO are shown only when LogOthers is 1.
+        /// Same as SysLog without touching the status line.
         /// </summary>
         public void SysLogWithoutStatus(int type, params object[] list)
         {
@@ -448,11 +447,11 @@ namespace GpsSimulator
                         // tick share the same second unless a second boundary falls between calls.
                         string utctime = NMEA.GetUtcTime();
                         string utcdate = NMEA.GetUtcDate();
-                        // Degrees and both minute parts are each padded to two digits, e.g. 38, 47
-                        // and 26 give "3847.26"; a three-digit longitude degree prints all three
-                        // digits, e.g. 142, 33, 73 give "14233.73".
+                        // Latitude degrees and both minute parts are each padded to two digits,
+                        // e.g. 38, 47 and 26 give "3847.26"; longitude degrees are padded to three
+                        // digits, e.g. 9, 5, 12 give "00905.12" and 142, 33, 73 give "14233.73".
                         string sumLat = string.Format("{0:00}{1:00}.{2:00}", d.GpsLatitudeDegree, d.GpsLatitudeMin0, d.GpsLatitudeMin1);
-                        string sumLon = string.Format("{0:00}{1:00}.{2:00}", d.GpsLongitudeDegree, d.GpsLongitudeMin0, d.GpsLongitudeMin1);
+                        string sumLon = string.Format("{0:000}{1:00}.{2:00}", d.GpsLongitudeDegree, d.GpsLongitudeMin0, d.GpsLongitudeMin1);
                         // Integer part is padded to three digits and the tenths part is one digit,
                         // e.g. 12 and 3 give "012.3".
                         string sumSpeed = string.Format("{0:000}.{1:0}", d.GpsRmcSpeed0, d.GpsRmcSpeed1);
@@ -702,7 +701,7 @@ namespace GpsSimulator
         private void PortName_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (InitializeFlag == false) return;
-            if (txtStatus != null) txtStatus.Text = "The index of latitude direction is changed.";
+            if (txtStatus != null) txtStatus.Text = "The port is changed.";
         }
         //送信パケットの種類を設定する
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
