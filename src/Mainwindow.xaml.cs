@@ -60,44 +60,48 @@ namespace GpsSimulator
                     new Action(() => this.txtStatus.Text = (msg)), null);
 
             Console.WriteLine(logText + msg);
-            Logs.Insert(0, new Log()
+            // Writer, UI and monitor threads all touch Logs, so each does it under this lock.
+            lock (Logs)
             {
-                datetime = DateTime.Now.ToString(),
-                type = MessageType[type],
-                data = msg
-            });
+                Logs.Insert(0, new Log()
+                {
+                    datetime = DateTime.Now.ToString(),
+                    type = MessageType[type],
+                    data = msg
+                });
 
 
-            //フィルター
-            List<Log> TmpLogs = new List<Log>();
-            for (int i = 0; i < Logs.Count(); i++)
-            {
-                if (string.Compare(Logs[i].type, "GPS") == 0)
+                //フィルター
+                List<Log> TmpLogs = new List<Log>();
+                for (int i = 0; i < Logs.Count(); i++)
                 {
-                    if (d.LogGps == 1)
+                    if (string.Compare(Logs[i].type, "GPS") == 0)
                     {
-                        TmpLogs.Add(Logs[i]);
+                        if (d.LogGps == 1)
+                        {
+                            TmpLogs.Add(Logs[i]);
+                        }
+                    }
+                    else if (string.Compare(Logs[i].type, "GYRO") == 0)
+                    {
+                        if (d.LogGyro == 1)
+                        {
+                            TmpLogs.Add(Logs[i]);
+                        }
+                    }
+                    else
+                    {
+                        if (d.LogOthers == 1) TmpLogs.Add(Logs[i]);
                     }
                 }
-                else if (string.Compare(Logs[i].type, "GYRO") == 0)
-                {
-                    if (d.LogGyro == 1)
-                    {
-                        TmpLogs.Add(Logs[i]);
-                    }
-                }
-                else
-                {
-                    if (d.LogOthers == 1) TmpLogs.Add(Logs[i]);
-                }
+
+                // A new list is handed to the view on each call, so the view never holds the list that
+                // the threads keep inserting into.
+                Dispatcher.BeginInvoke(
+                    new Action(() => LogView.ItemsSource = TmpLogs), null);
+                Dispatcher.BeginInvoke(
+                    new Action(() => LogView.Items.Refresh()), null);
             }
-
-            // A new list is handed to the view on each call, so the view never holds the list that
-            // the threads keep inserting into.
-            Dispatcher.BeginInvoke(
-                new Action(() => LogView.ItemsSource = TmpLogs), null);
-            Dispatcher.BeginInvoke(
-                new Action(() => LogView.Items.Refresh()), null);
 
         }
         /// <summary>
@@ -117,42 +121,45 @@ namespace GpsSimulator
             }
 
             Console.WriteLine(logText + msg);
-            Logs.Insert(0, new Log()
+            lock (Logs)
             {
-                datetime = DateTime.Now.ToString(),
-                type = MessageType[type],
-                data = msg
-            });
+                Logs.Insert(0, new Log()
+                {
+                    datetime = DateTime.Now.ToString(),
+                    type = MessageType[type],
+                    data = msg
+                });
 
 
-            //フィルター
-            List<Log> TmpLogs = new List<Log>();
-            for (int i = 0; i < Logs.Count(); i++)
-            {
-                if (string.Compare(Logs[i].type, "GPS") == 0)
+                //フィルター
+                List<Log> TmpLogs = new List<Log>();
+                for (int i = 0; i < Logs.Count(); i++)
                 {
-                    if (d.LogGps == 1)
+                    if (string.Compare(Logs[i].type, "GPS") == 0)
                     {
-                        TmpLogs.Add(Logs[i]);
+                        if (d.LogGps == 1)
+                        {
+                            TmpLogs.Add(Logs[i]);
+                        }
+                    }
+                    else if (string.Compare(Logs[i].type, "GYRO") == 0)
+                    {
+                        if (d.LogGyro == 1)
+                        {
+                            TmpLogs.Add(Logs[i]);
+                        }
+                    }
+                    else
+                    {
+                        if (d.LogOthers == 1) TmpLogs.Add(Logs[i]);
                     }
                 }
-                else if (string.Compare(Logs[i].type, "GYRO") == 0)
-                {
-                    if (d.LogGyro == 1)
-                    {
-                        TmpLogs.Add(Logs[i]);
-                    }
-                }
-                else
-                {
-                    if (d.LogOthers == 1) TmpLogs.Add(Logs[i]);
-                }
+
+                Dispatcher.BeginInvoke(
+                        new Action(() => LogView.ItemsSource = TmpLogs), null);
+                Dispatcher.BeginInvoke(
+                    new Action(() => LogView.Items.Refresh()), null);
             }
-
-            Dispatcher.BeginInvoke(
-                    new Action(() => LogView.ItemsSource = TmpLogs), null);
-            Dispatcher.BeginInvoke(
-                new Action(() => LogView.Items.Refresh()), null);
         }
         
 
@@ -317,10 +324,15 @@ namespace GpsSimulator
             {
                 if (Sp != null)
                 {
-                    if (Sp.IsOpen)
+                    try
                     {
-                        Console.Write(Sp.ReadExisting());
+                        if (Sp.IsOpen)
+                        {
+                            Console.Write(Sp.ReadExisting());
+                        }
                     }
+                    catch (InvalidOperationException) { }
+                    catch (System.IO.IOException) { }
                 }
                 Thread.Sleep(100);
             }
@@ -441,112 +453,119 @@ namespace GpsSimulator
                 
                 if (Sp != null)
                 {
-                    if (Sp.IsOpen)
+                    try
                     {
-                        // Both timestamps are taken fresh for every send, so all sentences of one
-                        // tick share the same second unless a second boundary falls between calls.
-                        string utctime = NMEA.GetUtcTime();
-                        string utcdate = NMEA.GetUtcDate();
-                        // Latitude degrees and both minute parts are each padded to two digits,
-                        // e.g. 38, 47 and 26 give "3847.26"; longitude degrees are padded to three
-                        // digits, e.g. 9, 5, 12 give "00905.12" and 142, 33, 73 give "14233.73".
-                        string sumLat = string.Format("{0:00}{1:00}.{2:00}", d.GpsLatitudeDegree, d.GpsLatitudeMin0, d.GpsLatitudeMin1);
-                        string sumLon = string.Format("{0:000}{1:00}.{2:00}", d.GpsLongitudeDegree, d.GpsLongitudeMin0, d.GpsLongitudeMin1);
-                        // Integer part is padded to three digits and the tenths part is one digit,
-                        // e.g. 12 and 3 give "012.3".
-                        string sumSpeed = string.Format("{0:000}.{1:0}", d.GpsRmcSpeed0, d.GpsRmcSpeed1);
-                        string sumCource = string.Format("{0:000}.{1:0}", d.GpsRmcTrueCource0, d.GpsRmcTrueCource1);
-                        string sumVaridation = string.Format("{0:000}.{1:0}", d.GpsRmcVariation0, d.GpsRmcVariation1);
-
-                        //$GPRMC,hhmmss.ss,A,3847.263244,N,14233.73555,E,173.504,315.0,150322,9.1,E,D*0B
-                        //$GPRMC,UTCHRMMSS.SSS,Status,Latitude,N/S,Longitude,E/W,GroundSpeed,Cource,DMY,Magnetic,E/W,mode*cs
-                        if (d.GpsFormatRmc > 0)
+                        if (Sp.IsOpen)
                         {
+                            // Both timestamps are taken fresh for every send, so all sentences of one
+                            // tick share the same second unless a second boundary falls between calls.
+                            string utctime = NMEA.GetUtcTime();
+                            string utcdate = NMEA.GetUtcDate();
+                            // Latitude degrees and both minute parts are each padded to two digits,
+                            // e.g. 38, 47 and 26 give "3847.26"; longitude degrees are padded to three
+                            // digits, e.g. 9, 5, 12 give "00905.12" and 142, 33, 73 give "14233.73".
+                            string sumLat = string.Format("{0:00}{1:00}.{2:00}", d.GpsLatitudeDegree, d.GpsLatitudeMin0, d.GpsLatitudeMin1);
+                            string sumLon = string.Format("{0:000}{1:00}.{2:00}", d.GpsLongitudeDegree, d.GpsLongitudeMin0, d.GpsLongitudeMin1);
+                            // Integer part is padded to three digits and the tenths part is one digit,
+                            // e.g. 12 and 3 give "012.3".
+                            string sumSpeed = string.Format("{0:000}.{1:0}", d.GpsRmcSpeed0, d.GpsRmcSpeed1);
+                            string sumCource = string.Format("{0:000}.{1:0}", d.GpsRmcTrueCource0, d.GpsRmcTrueCource1);
+                            string sumVaridation = string.Format("{0:000}.{1:0}", d.GpsRmcVariation0, d.GpsRmcVariation1);
+
+                            //$GPRMC,hhmmss.ss,A,3847.263244,N,14233.73555,E,173.504,315.0,150322,9.1,E,D*0B
+                            //$GPRMC,UTCHRMMSS.SSS,Status,Latitude,N/S,Longitude,E/W,GroundSpeed,Cource,DMY,Magnetic,E/W,mode*cs
+                            if (d.GpsFormatRmc > 0)
+                            {
                             
-                            // Index 11 is the milliseconds into the current second, padded to
-                            // three digits, e.g. 250 gives ".250".
-                            string NmeaHeader = string.Format(
-                                "${0}RMC,{1:000000}.{11:000},A,{2},{3},{4},{5},{6},{7},{8},{9},{10}",
-                                Symbol[d.NmeaSymbol],
-                                NMEA.GetUtcTime(),  //RMCの場合1秒単位でフリップフロップする
-                                sumLat,
-                                NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
-                                sumLon,
-                                NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
-                                sumSpeed,
-                                sumCource,
-                                NMEA.GetUtcDate(),
-                                sumVaridation,
-                                NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
-                                TargetmSecCnt % 1000);
-                            // Every sentence gets its checksum appended and is terminated with CR
-                            // LF before it is written.
-                            Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
+                                // Index 11 is the milliseconds into the current second, padded to
+                                // three digits, e.g. 250 gives ".250".
+                                string NmeaHeader = string.Format(
+                                    "${0}RMC,{1:000000}.{11:000},A,{2},{3},{4},{5},{6},{7},{8},{9},{10}",
+                                    Symbol[d.NmeaSymbol],
+                                    NMEA.GetUtcTime(),  //RMCの場合1秒単位でフリップフロップする
+                                    sumLat,
+                                    NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
+                                    sumLon,
+                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    sumSpeed,
+                                    sumCource,
+                                    NMEA.GetUtcDate(),
+                                    sumVaridation,
+                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    TargetmSecCnt % 1000);
+                                // Every sentence gets its checksum appended and is terminated with CR
+                                // LF before it is written.
+                                Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
 
-                            // Logged as type 1, which the log view shows as "GPS".
-                            SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
-                        }
+                                // Logged as type 1, which the log view shows as "GPS".
+                                SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
+                            }
 
-                        // Satellite type comes first and the count is padded to two digits, e.g. 1
-                        // and 8 give "1,08".
-                        string sumSat = string.Format("{0:0},{1:00}", d.GpsGgaSatelliteType, d.GpsGgaSatelliteNumber);
-                        string sumHdop = string.Format("{0:0}.{1:0}", d.GpsGgaHDOP0, d.GpsGgaHDOP1);
-                        // The unit "M" is part of the value string, so the format below inserts
-                        // altitude and geoid as two fields each.
-                        string sumAL = string.Format("{0:000}.{1:0},M", d.GpsGgaAltitude0, d.GpsGgaAltitude1);
-                        string sumHOG = string.Format("{0:000}.{1:0},M", d.GpsGgaHOG0, d.GpsGgaHOG1);
+                            // Satellite type comes first and the count is padded to two digits, e.g. 1
+                            // and 8 give "1,08".
+                            string sumSat = string.Format("{0:0},{1:00}", d.GpsGgaSatelliteType, d.GpsGgaSatelliteNumber);
+                            string sumHdop = string.Format("{0:0}.{1:0}", d.GpsGgaHDOP0, d.GpsGgaHDOP1);
+                            // The unit "M" is part of the value string, so the format below inserts
+                            // altitude and geoid as two fields each.
+                            string sumAL = string.Format("{0:000}.{1:0},M", d.GpsGgaAltitude0, d.GpsGgaAltitude1);
+                            string sumHOG = string.Format("{0:000}.{1:0},M", d.GpsGgaHOG0, d.GpsGgaHOG1);
 
-                        //$GPGGA,173023.00,3847.263244,N,14233.73555,E,1,10,1.06,225.38,M,41.66,M,,*69
-                        //$GPGGA,UTCHRMMSS.SS,3914.44179,N,14346.82203,E,1,10,0.83,33.36,M,36.26,M,,*5A
-                        if (d.GpsFormatGga > 0)
-                        {
-                            // The trailing ",," leaves the last two fields empty.
-                            string NmeaHeader = string.Format(
-                                "${0}GGA,{1:000000}.{10:000},{2},{3},{4},{5},{6},{7},{8},{9},,",
-                                Symbol[d.NmeaSymbol],
-                                NMEA.GetUtcTime(),
-                                sumLat,
-                                NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
-                                sumLon,
-                                NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
-                                sumSat,
-                                sumHdop,
-                                sumAL,
-                                sumHOG,
-                                TargetmSecCnt%1000
-                                );
-                            Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
-                            SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
-                        }
+                            //$GPGGA,173023.00,3847.263244,N,14233.73555,E,1,10,1.06,225.38,M,41.66,M,,*69
+                            //$GPGGA,UTCHRMMSS.SS,3914.44179,N,14346.82203,E,1,10,0.83,33.36,M,36.26,M,,*5A
+                            if (d.GpsFormatGga > 0)
+                            {
+                                // The trailing ",," leaves the last two fields empty.
+                                string NmeaHeader = string.Format(
+                                    "${0}GGA,{1:000000}.{10:000},{2},{3},{4},{5},{6},{7},{8},{9},,",
+                                    Symbol[d.NmeaSymbol],
+                                    NMEA.GetUtcTime(),
+                                    sumLat,
+                                    NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
+                                    sumLon,
+                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    sumSat,
+                                    sumHdop,
+                                    sumAL,
+                                    sumHOG,
+                                    TargetmSecCnt%1000
+                                    );
+                                Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
+                                SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
+                            }
 
-                        if (d.GpsFormatGll > 0)
-                        {
-                            string NmeaHeader = string.Format(
-                                "${0}GLL,{1},{2},{3},{4},{5:000000}", 
-                                Symbol[d.NmeaSymbol],
-                                sumLat, 
-                                NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
-                                sumLon, 
-                                NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
-                                NMEA.GetUtcTime());
-                            Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
-                            SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
-                        }
+                            if (d.GpsFormatGll > 0)
+                            {
+                                string NmeaHeader = string.Format(
+                                    "${0}GLL,{1},{2},{3},{4},{5:000000}", 
+                                    Symbol[d.NmeaSymbol],
+                                    sumLat, 
+                                    NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
+                                    sumLon, 
+                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    NMEA.GetUtcTime());
+                                Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
+                                SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
+                            }
 
-                        // The first placeholder is index 0 with format "0", so no padding is
-                        // applied, e.g. 5 and 2 give "5.2".
-                        string sumH = string.Format("{000:0}.{1:0}", d.GyroHeading0, d.GyroHeading1);
+                            // The first placeholder is index 0 with format "0", so no padding is
+                            // applied, e.g. 5 and 2 give "5.2".
+                            string sumH = string.Format("{000:0}.{1:0}", d.GyroHeading0, d.GyroHeading1);
 
-                        if (d.GyroFormatHDT > 0)
-                        {
-                            // HDT is sent whenever its checkbox is on, regardless of the
-                            // GPS/GYRO/OTHERS output choice.
-                            string NmeaHeader = string.Format("${0}HDT,{1},T,", Symbol[d.NmeaSymbol], sumH);
-                            Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
-                            // Logged as type 2, which the log view shows as "GYRO".
-                            SysLogWithoutStatus(2, NMEA.AppendCheckSum(NmeaHeader));
+                            if (d.GyroFormatHDT > 0)
+                            {
+                                // HDT is sent whenever its checkbox is on, regardless of the
+                                // GPS/GYRO/OTHERS output choice.
+                                string NmeaHeader = string.Format("${0}HDT,{1},T,", Symbol[d.NmeaSymbol], sumH);
+                                Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
+                                // Logged as type 2, which the log view shows as "GYRO".
+                                SysLogWithoutStatus(2, NMEA.AppendCheckSum(NmeaHeader));
+                            }
                         }
                     }
+                    // Close on the UI thread can close the port between the IsOpen check and a write;
+                    // the rest of this tick is then skipped instead of ending the thread and the app.
+                    catch (InvalidOperationException) { }
+                    catch (System.IO.IOException) { }
                 }
             }
         }
@@ -629,9 +648,12 @@ namespace GpsSimulator
                 }
                 int LogCntMax = 300;
                 // Logs are newest first, so removing from index 300 on drops the oldest entries.
-                if(Logs.Count > LogCntMax)
+                lock (Logs)
                 {
-                    Logs.RemoveRange(LogCntMax, Logs.Count - LogCntMax);
+                    if(Logs.Count > LogCntMax)
+                    {
+                        Logs.RemoveRange(LogCntMax, Logs.Count - LogCntMax);
+                    }
                 }
                 if (txtStatus != null)
                     Dispatcher.BeginInvoke(
@@ -660,9 +682,9 @@ namespace GpsSimulator
                 int baud = Int32.Parse(PortBaudrate.SelectedValue.ToString());
                 if (str != null)
                 {
-                    // A new port object is built on every Open, so a changed name or baud rate
-                    // takes effect on the next open.
-                    Sp = new SerialPort(str, baud);
+                    // A new port object is built on every Open of a closed port, so a changed
+                    // name or baud rate takes effect on the next open; an open one is kept.
+                    if (Sp == null || Sp.IsOpen == false) Sp = new SerialPort(str, baud);
                     if (Sp.IsOpen == false)
                     {
                         Sp.Open();

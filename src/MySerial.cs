@@ -17,6 +17,7 @@ namespace GpsSimulator
         static public string[] LoadPort()
         {
             //SerialPortを使用するためにusing System.IO.Ports;の追加が必要。
+            InitIndex = 0;
             for (var i = 0; i < System.IO.Ports.SerialPort.GetPortNames().Length; i++)
             {
                 if (String.Compare(SerialPort.GetPortNames()[i].ToString(), "COM1") != 0)
