@@ -14,6 +14,7 @@ namespace GpsSimulator
         //メインスレッド
         Thread reader;
         Thread writer;
+        Thread monitor;
         //シリアルポート
         SerialPort Sp = null;
         //設定
@@ -185,13 +186,13 @@ namespace GpsSimulator
             reader.IsBackground = true;
             reader.Start();
 
-            reader = new Thread(SerialWriter);
-            reader.IsBackground = true;
-            reader.Start();
+            writer = new Thread(SerialWriter);
+            writer.IsBackground = true;
+            writer.Start();
 
-            reader = new Thread(SerialMonitor);
-            reader.IsBackground = true;
-            reader.Start();
+            monitor = new Thread(SerialMonitor);
+            monitor.IsBackground = true;
+            monitor.Start();
 
             SysLog(0, "Started threads. " );
         }
