@@ -186,9 +186,6 @@ namespace GpsSimulator
 
             string jsonfile = @"config.json";
 
-            string json = String.Empty;
-            string jsonconf = String.Empty;
-
             using (StreamReader sr = File.OpenText(jsonfile))
             using (JsonTextReader reader = new JsonTextReader(sr))
             {

@@ -580,7 +580,6 @@ namespace GpsSimulator
             // Gives the constructor time to finish before the first pass.
             Thread.Sleep(1000);
             int reset = 0; 
-            string oldtxt = "";
             while (true)
             {
                 if (InitializeFlag == false) continue;
@@ -627,7 +626,6 @@ namespace GpsSimulator
                     System.Windows.MessageBox.Show(ex.Message);
                 }
 
-                Properties.Settings d = Properties.Settings.Default;
 
 
 
@@ -733,7 +731,6 @@ namespace GpsSimulator
             // "GPS" and "GYRO".
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             RadioButton rb = (RadioButton)sender;
             if (string.Compare(rb.Content.ToString(), "GPS") == 0) Properties.Settings.Default.OutputType = 0;
             else if (string.Compare(rb.Content.ToString(), "GYRO") == 0) Properties.Settings.Default.OutputType = 1;
@@ -746,7 +743,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             RadioButton rb = (RadioButton)sender;
             // Any caption other than "Now" is stored as manual.
             if (string.Compare(rb.Content.ToString(), "Now") == 0) Properties.Settings.Default.DtType = 0;
@@ -761,7 +757,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             RadioButton rb = (RadioButton)sender;
             // Stored as an index into Symbol, so 0 is GP and 1 is GN.
             if (string.Compare(rb.Content.ToString(), "GP") == 0) Properties.Settings.Default.NmeaSymbol = 0;
@@ -776,7 +771,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.DtAuto = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " auto increment";
@@ -786,7 +780,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.GpsFormatRmc = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for output the RMC protocol of GPS";
@@ -796,7 +789,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.GpsFormatGga = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for output the GGA protocol of GPS";
@@ -806,7 +798,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.GpsFormatGll = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked==true?"Check":"Uncheck") + " for output the GLL protocol of GPS";
@@ -816,7 +807,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.GyroFormatHDT = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for output the HDT protocol of GYRO";
@@ -826,7 +816,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             TextBox tb = (TextBox)sender;
             string str = "";
             int num = 0;
@@ -982,7 +971,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             TextBox tb = (TextBox)sender;
             string str = "";
             int num = 0;
@@ -1131,7 +1119,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             // The direction is stored as an index into NMEA.LatitudeDirection, which is what the
             // writer looks up.
             Console.WriteLine(LatDir.SelectedIndex);
@@ -1145,7 +1132,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Console.WriteLine(LonDir.SelectedIndex);
             Console.WriteLine(LonDir.SelectedValue);
             Properties.Settings.Default.GpsLongitudeDirectionIdx = LonDir.SelectedIndex;
@@ -1157,7 +1143,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Console.WriteLine(SatelliteType.SelectedIndex);
             Console.WriteLine(SatelliteType.SelectedValue);
             Properties.Settings.Default.GpsGgaSatelliteType = SatelliteType.SelectedIndex;
@@ -1169,7 +1154,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Console.WriteLine(AltitudeCodeLength.SelectedIndex);
             Console.WriteLine(AltitudeCodeLength.SelectedValue);
             Properties.Settings.Default.GpsGgaAltitudeCodeLength = AltitudeCodeLength.SelectedIndex;
@@ -1181,7 +1165,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Console.WriteLine(HOGCodeLength.SelectedIndex);
             Console.WriteLine(HOGCodeLength.SelectedValue);
             Properties.Settings.Default.GpsGgaHOGCodeLength = HOGCodeLength.SelectedIndex;
@@ -1194,7 +1177,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.LogGps = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for gps log output function";
@@ -1204,7 +1186,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.LogGyro = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for gyro log output function.";
@@ -1214,7 +1195,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Properties.Settings.Default.LogOthers = ((CheckBox)sender).IsChecked == true ? 1 : 0;
             ConfUpdateFlag = true;
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for others log output function";
@@ -1243,7 +1223,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             RadioButton rb = (RadioButton)sender;
             // Stored indexes 0 to 7 must match the branch order in SerialWriter; an unknown
             // caption falls back to 1 s.
@@ -1265,7 +1244,6 @@ namespace GpsSimulator
         {
             if (InitializeFlag == false) return;
 
-            Properties.Settings d = Properties.Settings.Default;
             Console.WriteLine(PortBaudrate.SelectedIndex);
             Console.WriteLine(PortBaudrate.SelectedValue);
             // Stored as an index into the baud rate list, so reordering that list changes what
