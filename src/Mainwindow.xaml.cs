@@ -664,7 +664,7 @@ namespace GpsSimulator
         /// <summary>
         /// Reload rescans the available ports and reselects the default index.
         /// </summary>
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void Reload_Click(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
             PortName.ItemsSource = MySerial.LoadPort();
@@ -672,7 +672,7 @@ namespace GpsSimulator
         }
 
         //ポートのオープン
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void btnOpen_Click(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
             try
@@ -703,7 +703,7 @@ namespace GpsSimulator
             }
         }
         //ポートのクローズ
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
             if (Sp == null)
@@ -725,7 +725,7 @@ namespace GpsSimulator
             if (txtStatus != null) txtStatus.Text = "The port is changed.";
         }
         //送信パケットの種類を設定する
-        private void RadioButton_Checked(object sender, RoutedEventArgs e)
+        private void RdOutput_Checked(object sender, RoutedEventArgs e)
         {
             // The choice is keyed on the button caption, so the captions in the window must stay
             // "GPS" and "GYRO".
@@ -753,7 +753,7 @@ namespace GpsSimulator
         }
 
         //GP/GN
-        private void FormatGp_Checked(object sender, RoutedEventArgs e)
+        private void NmeaSymbol_Checked(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
 
@@ -776,7 +776,7 @@ namespace GpsSimulator
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " auto increment";
         }
         //CbFormatRmc
-        private void CheckBox_Checked(object sender, RoutedEventArgs e)
+        private void CbFormatRmc_Checked(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
 
@@ -785,7 +785,7 @@ namespace GpsSimulator
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for output the RMC protocol of GPS";
         }
         //CbFormatGga
-        private void CheckBox_Checked_1(object sender, RoutedEventArgs e)
+        private void CbFormatGga_Checked(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
 
@@ -794,7 +794,7 @@ namespace GpsSimulator
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked == true ? "Check" : "Uncheck") + " for output the GGA protocol of GPS";
         }
         //CbFormatGll
-        private void CheckBox_Checked_2(object sender, RoutedEventArgs e)
+        private void CbFormatGll_Checked(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
 
@@ -803,7 +803,7 @@ namespace GpsSimulator
             if (txtStatus != null) txtStatus.Text = (((CheckBox)sender).IsChecked==true?"Check":"Uncheck") + " for output the GLL protocol of GPS";
         }
         //CbGyroHdt
-        private void CheckBox_Checked_3(object sender, RoutedEventArgs e)
+        private void CbGyroHdt_Checked(object sender, RoutedEventArgs e)
         {
             if (InitializeFlag == false) return;
 
