@@ -167,7 +167,7 @@ namespace GpsSimulator
 
 
         /// <summary>
-        /// The flag is raised only after SetConfing so the handlers fired while controls are filled
+        /// The flag is raised only after SetConfig so the handlers fired while controls are filled
         /// from settings do not write back or mark settings dirty.
         /// </summary>
         public MainWindow()
@@ -176,7 +176,7 @@ namespace GpsSimulator
 
             SysLog(0, "Initialze UI " );
             //設定初期化
-            SetConfing();
+            SetConfig();
             InitializeFlag = true;
             SysLog(0, "Loaded configuration. ");
 
@@ -201,7 +201,7 @@ namespace GpsSimulator
         /// Fills every control from the saved settings; each combo box gets its ItemsSource before
         /// its SelectedIndex so the index refers to loaded items.
         /// </summary>
-        private void SetConfing()
+        private void SetConfig()
         {
             //https://stackoverflow.com/questions/26377683/binding-combobox-selected-value-with-key-value-pair
             Properties.Settings d = Properties.Settings.Default;
@@ -226,7 +226,7 @@ namespace GpsSimulator
 
             //GPS出力の設定
             LatDir.ItemsSource = NMEA.LatitudeDirection;
-            LonDir.ItemsSource = NMEA.LogitudeDirection;
+            LonDir.ItemsSource = NMEA.LongitudeDirection;
 
             //GSA
             SatelliteType.ItemsSource = NMEA.SatelliteType;
@@ -487,12 +487,12 @@ namespace GpsSimulator
                                     sumLat,
                                     NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
                                     sumLon,
-                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    NMEA.LongitudeDirection[d.GpsLongitudeDirectionIdx],
                                     sumSpeed,
                                     sumCource,
                                     NMEA.GetUtcDate(),
                                     sumVaridation,
-                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    NMEA.LongitudeDirection[d.GpsLongitudeDirectionIdx],
                                     TargetmSecCnt % 1000);
                                 // Every sentence gets its checksum appended and is terminated with CR
                                 // LF before it is written.
@@ -523,7 +523,7 @@ namespace GpsSimulator
                                     sumLat,
                                     NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
                                     sumLon,
-                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    NMEA.LongitudeDirection[d.GpsLongitudeDirectionIdx],
                                     sumSat,
                                     sumHdop,
                                     sumAL,
@@ -542,7 +542,7 @@ namespace GpsSimulator
                                     sumLat, 
                                     NMEA.LatitudeDirection[d.GpsLatitudeDirectionIdx],
                                     sumLon, 
-                                    NMEA.LogitudeDirection[d.GpsLongitudeDirectionIdx],
+                                    NMEA.LongitudeDirection[d.GpsLongitudeDirectionIdx],
                                     NMEA.GetUtcTime());
                                 Sp.Write(NMEA.AppendCheckSum(NmeaHeader) + "\r\n");
                                 SysLogWithoutStatus(1, NMEA.AppendCheckSum(NmeaHeader));
@@ -1206,16 +1206,16 @@ namespace GpsSimulator
             if (InitializeFlag == false) return;
 
             TextBox tb = (TextBox)sender;
-            int nubm;
+            int num;
             // Non-numeric text is left alone so the arrow keys keep their normal behaviour.
-            if (!int.TryParse(tb.Text, out nubm)) return;
+            if (!int.TryParse(tb.Text, out num)) return;
             if (e.Key == System.Windows.Input.Key.Up)
             {
-                tb.Text = (nubm + 1).ToString();
+                tb.Text = (num + 1).ToString();
             }
             else if (e.Key == System.Windows.Input.Key.Down)
             {
-                tb.Text = (nubm - 1).ToString();
+                tb.Text = (num - 1).ToString();
             }
         }
         //変更があった場合

@@ -10,7 +10,7 @@ namespace GpsSimulator
     public static class NMEA
     {
         public static string[] LatitudeDirection = new string[] { "N", "S" };
-        public static string[] LogitudeDirection = new string[] { "E", "W" };
+        public static string[] LongitudeDirection = new string[] { "E", "W" };
         /// <summary>GGA fix quality: the index is the digit sent.</summary>
         public static string[] SatelliteType = new string[] { "Invalid", "GPS fix", "DGPS fix", "PPS fix", "RTK", "Float RTK", "Estimated", "Manual", "Simulation" };
         /// <summary>Altitude unit.</summary>
