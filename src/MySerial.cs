@@ -18,9 +18,9 @@ namespace GpsSimulator
         {
             //SerialPortを使用するためにusing System.IO.Ports;の追加が必要。
             InitIndex = 0;
-            for (var i = 0; i < System.IO.Ports.SerialPort.GetPortNames().Length; i++)
+            for (var i = 0; i < SerialPort.GetPortNames().Length; i++)
             {
-                if (String.Compare(SerialPort.GetPortNames()[i].ToString(), "COM1") != 0)
+                if (String.Compare(SerialPort.GetPortNames()[i], "COM1") != 0)
                 {
                     InitIndex = i;
                     break;
